@@ -17,6 +17,7 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
         /// </summary>
         public string CreateHtml()
         {
+            var Mark = "300-A01 01";
             var DistributionCenter = "广州转";
             var SendingMethod = "寄放月结";
             var BillingWeight = "1.0kg";
@@ -28,6 +29,8 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
             var SenderUserName = "李四";
             var SenderUserPhone = "13900000000";
             var SenderAddressDetailed = "上海 上海市 示例区 样例路2号";
+            var Quantity = "1";
+            var Remark = "示例商品";
             var BillCode = "12345678901234";
             // Barcode sizes match their img tags, 270 by 56 for the main barcode and 176 by 30 for
             // the stub, so the images are drawn at their generated size.
@@ -366,9 +369,12 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
 
             // string.Replace swaps every occurrence, matching ordinally and case-sensitively, so
             // each token must match the template exactly, double braces included.
+            html = html.Replace("{{Mark}}", Mark);
             html = html.Replace("{{DistributionCenter}}", DistributionCenter);
             html = html.Replace("{{SendingMethod}}", SendingMethod);
             html = html.Replace("{{BillingWeight}}", BillingWeight);
+            html = html.Replace("{{Quantity}}", Quantity);
+            html = html.Replace("{{Remark}}", Remark);
             // Receiver and sender tokens appear twice in the template, once in the main section
             // and once in the stub, and one Replace fills both copies with the same text.
             html = html.Replace("{{ReceiverCompany}}", ReceiverCompany);
