@@ -38,6 +38,10 @@ namespace Jalrano.Kuaidi.Zto.Tests
             using var stub = Image.Load<Rgba32>(Convert.FromBase64String(barcodes[1]));
             Assert.Equal((176, 30), (stub.Width, stub.Height));
             Assert.Equal("730000000042", Scan(stub));
+
+            var withoutDescriptions = Orders.Sample();
+            withoutDescriptions.Commodity.ForEach(c => c.GoodsDesc = null);
+            Assert.Contains("衬衫 水杯", new BillCodePrint().CreateHtml(withoutDescriptions, "730000000042", mark));
         }
 
         [Fact]

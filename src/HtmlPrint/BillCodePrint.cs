@@ -402,7 +402,7 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
         /// </summary>
         public string CreateHtml(Jalrano.Kuaidi.Models.OrderInfoView order, string BillCode, Models.ZTOMarkView mark)
         {
-            var index = order.Receiver.ProvinceName.Length;
+            var index = order.Receiver.ProvinceName?.Length;
 
             // bagAddr fills the distribution-center line and mark fills the large bold sort-mark
             // line near the top of the label.
@@ -413,13 +413,14 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
             var SendingMethod = "现付";
             var BillingWeight = "1.0kg";
             // Names and descriptions of all commodity lines are each joined with single spaces,
-            // and a null entry joins as an empty string. When the joined descriptions are
-            // non-empty they replace the names in the remark slot: one line with GoodsName "Shirt"
-            // and GoodsDesc null prints "Shirt", while GoodsDesc "Blue shirt" prints "Blue shirt".
+            // and a null entry joins as an empty string. When the joined descriptions hold any
+            // text besides spaces they replace the names in the remark slot: one line with
+            // GoodsName "Shirt" and GoodsDesc null prints "Shirt", while GoodsDesc "Blue shirt"
+            // prints "Blue shirt".
             // An empty Commodity list gives an empty remark.
             var GoodsDesc = string.Join(" ", order.Commodity.Select(t => t.GoodsDesc));
             var GoodsName = string.Join(" ", order.Commodity.Select(t => t.GoodsName));
-            if (!string.IsNullOrEmpty(GoodsDesc)) GoodsName = GoodsDesc;
+            if (!string.IsNullOrWhiteSpace(GoodsDesc)) GoodsName = GoodsDesc;
             var Quantity = order.Quantity.ToString();
             var ReceiverCompany = order.Receiver.Company;
             var ReceiverUserName = order.Receiver.Name;
