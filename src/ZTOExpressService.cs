@@ -20,8 +20,8 @@ namespace Jalrano.Kuaidi.Zto
     {
         public OrderResponseView SubmitOrder(OrderInfoView orderInfoView)
         {
-            var _sender = orderInfoView.Receiver;
-            var _reciver = orderInfoView.Sender;
+            var receiver = orderInfoView.Receiver;
+            var sender = orderInfoView.Sender;
             var orderView = new
             {
                 cargoInfo = new
@@ -30,21 +30,21 @@ namespace Jalrano.Kuaidi.Zto
                     cargoName = $"xfs{DateTime.Now.ToString("yyyyMMddHHmmssfffff")}",
                     cargoQuantity = orderInfoView.Quantity,//业务单上的货品数量，必须是数字
                     receiverInfo = new {
-                        receiverAddress = _sender.Address,
-                        receiverArea = string.Join(",", _sender.ProvinceName, _sender.CityName, _sender.ExpAreaName),
-                        receiverCompany = _sender.Company,
-                        receiverMobile = _sender.Mobile,
-                        receiverName = _sender.Name,
-                        receiverTel = _sender.Tel
+                        receiverAddress = receiver.Address,
+                        receiverArea = string.Join(",", receiver.ProvinceName, receiver.CityName, receiver.ExpAreaName),
+                        receiverCompany = receiver.Company,
+                        receiverMobile = receiver.Mobile,
+                        receiverName = receiver.Name,
+                        receiverTel = receiver.Tel
                     },
                     classificationFlag = orderInfoView.Remark,
                     senderInfo = new {
-                        senderAddress =_reciver.Address,
-                        senderArea = string.Join(",", _reciver.ProvinceName, _reciver.CityName, _reciver.ExpAreaName),
-                        senderCompany = _reciver.Company,
-                        senderMobile = _reciver.Mobile,
-                        senderName =_reciver.Name,
-                        senderTel =_reciver.Tel
+                        senderAddress = sender.Address,
+                        senderArea = string.Join(",", sender.ProvinceName, sender.CityName, sender.ExpAreaName),
+                        senderCompany = sender.Company,
+                        senderMobile = sender.Mobile,
+                        senderName = sender.Name,
+                        senderTel = sender.Tel
                     },
                     fullAddressFlag = "1"//不带省市区明细标识，1：表示返回地址编码，2：表示地址编码和地址明细都返回
                 },
@@ -69,29 +69,29 @@ namespace Jalrano.Kuaidi.Zto
             string response = ZtoExpressApi.CreatePostSysHttpResponse(ZtoExpressApi.Url + "/submitOrderCode", headers, formData, 5000, Encoding.UTF8, null, "application/x-www-form-urlencoded", "POST");
             // Only result decides which branch runs. The parsed data is read only on the success
             // path.
-            ZTOResponseView zTOResponseView = response.ToObject<ZTOResponseView>();
+            ZTOResponseView responseView = response.ToObject<ZTOResponseView>();
 
             //如果订单创建成功，进行预路由下单
-            if (zTOResponseView.result)
+            if (responseView.result)
             {
                 // This path expects data to be present; a null data throws here.
-                string billCode = zTOResponseView.data.BillCode;
+                string billCode = responseView.data.BillCode;
                 
                 //获取三段码
-                string marksView = GetMark(orderInfoView, billCode);
+                string markJson = GetMark(orderInfoView, billCode);
                 // The label is built from this reply without reading its status.
-                var mark = marksView.ToObject<ZTOMarkView>();
-                string printstr = new BillCodePrint().CreateHtml(orderInfoView, billCode, mark);
+                var mark = markJson.ToObject<ZTOMarkView>();
+                string printTemplate = new BillCodePrint().CreateHtml(orderInfoView, billCode, mark);
 
                 return new OrderResponseView()
                 {
                     Success = true,
                     Order = new OrderInfo
                     {
-                        OrderCode = zTOResponseView.data.OrderId,
-                        LogisticCode = zTOResponseView.data.BillCode
+                        OrderCode = responseView.data.OrderId,
+                        LogisticCode = responseView.data.BillCode
                     },
-                    PrintTemplate = printstr
+                    PrintTemplate = printTemplate
                 };
             }
             else
@@ -101,7 +101,7 @@ namespace Jalrano.Kuaidi.Zto
 
                 // This parse is outside the try blocks, so an unparsable reply propagates to the
                 // caller.
-                JObject restr = response.ToJObject();
+                JObject responseJson = response.ToJObject();
                 // A missing key yields null, and ToString on null throws. That moves the lookup to
                 // the next fallback: data.message, then top-level message, then fixed text.
                 try
@@ -109,7 +109,7 @@ namespace Jalrano.Kuaidi.Zto
                     return new OrderResponseView()
                     {
                         Success = false,
-                        Reason = restr["data"]["message"].ToString()
+                        Reason = responseJson["data"]["message"].ToString()
                     };
                 }
                 catch
@@ -119,7 +119,7 @@ namespace Jalrano.Kuaidi.Zto
                         return new OrderResponseView()
                         {
                             Success = false,
-                            Reason = restr["message"].ToString()
+                            Reason = responseJson["message"].ToString()
                         };
                     }
                     catch (Exception)
@@ -138,15 +138,15 @@ namespace Jalrano.Kuaidi.Zto
         /// 获取三段码
         /// </summary>
         /// <param name="order"></param>
-        /// <param name="BillCode"></param>
+        /// <param name="billCode"></param>
         /// <returns></returns>
-        private string GetMark(OrderInfoView order,string BillCode)
+        private string GetMark(OrderInfoView order, string billCode)
         {
             // Fetches the sorting mark for the bill and returns the raw JSON reply. It reads
             // Sender and Receiver straight from the order.
-            var cardMessage = new
+            var markQuery = new
             {
-                code = BillCode,
+                code = billCode,
                 senderProv = order.Sender.ProvinceName,
                 senderCity = order.Sender.CityName,
                 senderCounty = order.Sender.ExpAreaName,
@@ -163,7 +163,7 @@ namespace Jalrano.Kuaidi.Zto
 
             request.url = ZtoExpressApi.Url + "/bagAddrMarkGetmark";
             request.addParam("msg_type", "GETMARK");
-            request.addParam("data", cardMessage.ToJson());
+            request.addParam("data", markQuery.ToJson());
             return client.execute(request);
         }
 
