@@ -402,8 +402,6 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
         /// </summary>
         public string CreateHtml(Jalrano.Kuaidi.Models.OrderInfoView order, string BillCode, Models.ZTOMarkView mark)
         {
-            var index = order.Receiver.ProvinceName?.Length;
-
             // bagAddr fills the distribution-center line and mark fills the large bold sort-mark
             // line near the top of the label.
             var DistributionCenter = mark.result.bagAddr;
@@ -777,7 +775,6 @@ namespace Jalrano.Kuaidi.Zto.HtmlPrint
             html = html.Replace("{{Mark}}", WebUtility.HtmlEncode(Mark));
             html = html.Replace("{{DistributionCenter}}", WebUtility.HtmlEncode(DistributionCenter));
             html = html.Replace("{{SendingMethod}}", WebUtility.HtmlEncode(SendingMethod));
-            html = html.Replace("{{BillingWeight}}", WebUtility.HtmlEncode(BillingWeight));
             // Receiver and sender blocks occur in both the main section and the stub; each Replace
             // fills both copies.
             html = html.Replace("{{ReceiverCompany}}", WebUtility.HtmlEncode(ReceiverCompany));
