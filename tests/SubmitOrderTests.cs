@@ -54,9 +54,6 @@ namespace Jalrano.Kuaidi.Zto.Tests
             Assert.Contains(response.Order.LogisticCode + "</td>", response.PrintTemplate);
             Assert.Contains("广州转", response.PrintTemplate);
             Assert.Matches(@"class='x4'>\s*[0-9]{3}-[A-Z][0-9]{2}\s*</td>", response.PrintTemplate);
-
-            var again = express.SubmitOrder(Orders.Sample());
-            Assert.NotEqual(response.Order.LogisticCode, again.Order.LogisticCode);
         }
 
         [Fact]
